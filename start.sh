@@ -1,0 +1,28 @@
+#!/bin/bash
+# Builds and starts the site: MariaDB, the country service stand-in, Mono behind nginx on 127.0.0.1:$PORT.
+# "./start.sh stop" stops what it started; RESET=1 reloads the database from db/schema.sql.
+set -e
+cd "$(dirname "$0")"
+PORT=${PORT:-8080}
+RUN=/tmp/enterprise
+mkdir -p $RUN
+if [ "$1" = stop ]; then
+    nginx -c $RUN/nginx.conf -p $RUN/ -s stop 2>/dev/null || true
+    kill $(cat $RUN/*.pid 2>/dev/null) 2>/dev/null || true
+    rm -f $RUN/*.pid
+    exit 0
+fi
+(cd web && npm install --no-audit --no-fund --loglevel=error)
+dotnet build framework -nologo -v q
+mcs -nowarn:618 -target:library -r:System.Web -out:web/bin/Telerik.Web.UI.dll stubs/Telerik.Web.UI.cs
+mcs -out:$RUN/countries.exe stubs/countries.cs
+pgrep -x mariadbd >/dev/null || service mariadb start
+if [ -n "$RESET" ] || ! mysql -e "USE enterprise" 2>/dev/null; then mysql < db/schema.sql; fi
+mysql -e "CREATE USER IF NOT EXISTS enterprise@'127.0.0.1' IDENTIFIED BY 'enterprise'; GRANT ALL ON enterprise.* TO enterprise@'127.0.0.1'"
+nohup mono $RUN/countries.exe > $RUN/countries.log 2>&1 & echo $! > $RUN/countries.pid
+nohup fastcgi-mono-server4 /applications=/:$PWD/web /socket=tcp:127.0.0.1:9000 > $RUN/mono.log 2>&1 & echo $! > $RUN/mono.pid
+sed "s|@PORT@|$PORT|; s|@ROOT@|$PWD/web|" nginx.conf > $RUN/nginx.conf
+nginx -c $RUN/nginx.conf -p $RUN/
+for i in $(seq 60); do curl -s -o /dev/null http://127.0.0.1:$PORT/error && break; sleep 2; done
+echo "Sales items:   http://127.0.0.1:$PORT/sales/items.aspx"
+echo "Company setup: http://127.0.0.1:$PORT/admin (admin@localhost / admin)"
