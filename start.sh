@@ -6,10 +6,11 @@ cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 RUN=/tmp/enterprise
 mkdir -p $RUN
+[ "$1" = stop ] || "$0" stop
 if [ "$1" = stop ]; then
     nginx -c $RUN/nginx.conf -p $RUN/ -s stop 2>/dev/null || true
     kill $(cat $RUN/*.pid 2>/dev/null) 2>/dev/null || true
-    rm -f $RUN/*.pid
+    rm -f $RUN/*.pid; sleep 1
     exit 0
 fi
 (cd web && npm install --no-audit --no-fund --loglevel=error)
@@ -23,6 +24,6 @@ nohup mono $RUN/countries.exe > $RUN/countries.log 2>&1 & echo $! > $RUN/countri
 nohup fastcgi-mono-server4 /applications=/:$PWD/web /socket=tcp:127.0.0.1:9000 > $RUN/mono.log 2>&1 & echo $! > $RUN/mono.pid
 sed "s|@PORT@|$PORT|; s|@ROOT@|$PWD/web|" nginx.conf > $RUN/nginx.conf
 nginx -c $RUN/nginx.conf -p $RUN/
-for i in $(seq 60); do curl -s -o /dev/null http://127.0.0.1:$PORT/error && break; sleep 2; done
+for i in $(seq 60); do curl -sf -o /dev/null http://127.0.0.1:$PORT/error/Default.aspx && break; sleep 2; done
 echo "Sales items:   http://127.0.0.1:$PORT/sales/items.aspx"
 echo "Company setup: http://127.0.0.1:$PORT/admin (admin@localhost / admin)"

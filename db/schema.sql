@@ -57,8 +57,10 @@ CREATE TABLE pal_Bank (recId INT AUTO_INCREMENT PRIMARY KEY, BankName VARCHAR(10
 
 CREATE TABLE pal_User (recId INT AUTO_INCREMENT PRIMARY KEY, email VARCHAR(200) NOT NULL, password VARCHAR(100) NOT NULL, isSetup TINYINT(1) NOT NULL DEFAULT 0);
 
-INSERT INTO pal_Setup (code, customer, name, surname, email, versionNo, country, countryCode, vatRegistered, vatRate)
-VALUES ('CUST-1', 'Acme Trading', 'Jane', 'Doe', 'jane@localhost', '1.0', 'South Africa', '+27', 1, 15);
+INSERT INTO pal_Setup (code, customer, name, surname, email, versionNo, typeOfBusiness, country, countryCode, gmtTimeZone,
+  postalStreet, postalCity, vatRegistered, vatRate, financialYearEnd, bankName)
+VALUES ('CUST-1', 'Acme Trading', 'Jane', 'Doe', 'jane@localhost', '1.0', 'Retail', 'South Africa', '+27',
+  '(UTC+02:00) Africa/Johannesburg', '1 Main Road', 'Cape Town', 1, 15, 'February', 'FNB');
 INSERT INTO pal_Customer (code, customer, name, surname, email, versionNo)
 VALUES ('CUST-1', 'Acme Trading', 'Jane', 'Doe', 'jane@localhost', '1.0');
 

@@ -154,5 +154,19 @@ namespace framework_library
         {
             return execute(new MySqlCommand(sql), central);
         }
+    
+        //  The file of a release, for an active customer with that code and licence key
+        public static byte[] GetVersion(string code, string licenceKey, string version, string fileName)
+        {
+            using (MySqlConnection _connection = openConnection(true))
+            {
+                MySqlCommand _command = new MySqlCommand("SELECT F.fileData FROM pal_ReleaseFile F JOIN pal_Customer C ON C.code = @code AND C.licenceKey = @licenceKey AND C.isActive = 1 WHERE F.versionNo = @version AND F.fileName = @fileName LIMIT 1", _connection);
+                _command.Parameters.AddWithValue("@code", code);
+                _command.Parameters.AddWithValue("@licenceKey", licenceKey);
+                _command.Parameters.AddWithValue("@version", version);
+                _command.Parameters.AddWithValue("@fileName", fileName);
+                return (byte[])_command.ExecuteScalar();
+            }
+        }
     }
 }
