@@ -9,8 +9,8 @@ mkdir -p $RUN
 [ "$1" = stop ] || "$0" stop
 if [ "$1" = stop ]; then
     nginx -c $RUN/nginx.conf -p $RUN/ -s stop 2>/dev/null || true
-    kill $(cat $RUN/*.pid 2>/dev/null) 2>/dev/null || true
-    rm -f $RUN/*.pid; sleep 1
+    pkill -f "fastcgi-mono-server4.exe|$RUN/countries.exe" || true
+    while pgrep -f "fastcgi-mono-server4.exe|$RUN/countries.exe|nginx -c $RUN" > /dev/null; do sleep 0.5; done
     exit 0
 fi
 (cd web && npm install --no-audit --no-fund --loglevel=error)
@@ -20,8 +20,8 @@ mcs -out:$RUN/countries.exe stubs/countries.cs
 pgrep -x mariadbd >/dev/null || service mariadb start
 if [ -n "$RESET" ] || ! mysql -e "USE enterprise" 2>/dev/null; then mysql < db/schema.sql; fi
 mysql -e "CREATE USER IF NOT EXISTS enterprise@'127.0.0.1' IDENTIFIED BY 'enterprise'; GRANT ALL ON enterprise.* TO enterprise@'127.0.0.1'"
-nohup mono $RUN/countries.exe > $RUN/countries.log 2>&1 & echo $! > $RUN/countries.pid
-nohup fastcgi-mono-server4 /applications=/:$PWD/web /socket=tcp:127.0.0.1:9000 > $RUN/mono.log 2>&1 & echo $! > $RUN/mono.pid
+nohup mono $RUN/countries.exe > $RUN/countries.log 2>&1 &
+nohup fastcgi-mono-server4 /applications=/:$PWD/web /socket=tcp:127.0.0.1:9000 > $RUN/mono.log 2>&1 &
 sed "s|@PORT@|$PORT|; s|@ROOT@|$PWD/web|" nginx.conf > $RUN/nginx.conf
 nginx -c $RUN/nginx.conf -p $RUN/
 for i in $(seq 60); do curl -sf -o /dev/null http://127.0.0.1:$PORT/error/Default.aspx && break; sleep 2; done
