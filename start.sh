@@ -6,13 +6,10 @@ cd "$(dirname "$0")"
 PORT=${PORT:-8080}
 RUN=/tmp/enterprise
 mkdir -p $RUN
-[ "$1" = stop ] || "$0" stop
-if [ "$1" = stop ]; then
-    nginx -c $RUN/nginx.conf -p $RUN/ -s stop 2>/dev/null || true
-    pkill -f "fastcgi-mono-server4.exe|$RUN/countries.exe" || true
-    while pgrep -f "fastcgi-mono-server4.exe|$RUN/countries.exe|nginx -c $RUN" > /dev/null; do sleep 0.5; done
-    exit 0
-fi
+nginx -c $RUN/nginx.conf -p $RUN/ -s stop 2>/dev/null || true
+pkill -f "fastcgi-mono-server4.exe|$RUN/countries.exe" || true
+while pgrep -f "fastcgi-mono-server4.exe|$RUN/countries.exe|nginx -c $RUN" > /dev/null; do sleep 0.5; done
+[ "$1" = stop ] && exit 0
 (cd web && npm install --no-audit --no-fund --loglevel=error)
 dotnet build framework -nologo -v q
 mcs -nowarn:618 -target:library -r:System.Web -out:web/bin/Telerik.Web.UI.dll stubs/Telerik.Web.UI.cs

@@ -154,7 +154,7 @@ namespace framework_library
         {
             return execute(new MySqlCommand(sql), central);
         }
-    
+
         //  The file of a release, for an active customer with that code and licence key
         public static byte[] GetVersion(string code, string licenceKey, string version, string fileName)
         {
