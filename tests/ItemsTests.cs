@@ -21,6 +21,15 @@ public class ItemsTests
         await NewItem("NEW-1");
         Assert.Contains("your Item was created successfully.", site.page.Body.TextContent);
         Assert.Equal(1, Site.Sql("SELECT COUNT(*) FROM pal_SalesItem WHERE code = 'NEW-1' AND itemType = 2 AND SellPriceExcl = 100"));
+        Site.Sql("UPDATE pal_SalesItemType SET isActive = 0");
+        try
+        {
+            await site.Get("/sales/items.aspx");
+            await site.Post("btnNewItem");
+            await site.Post("btnSave", ("txtCode", "NOTYPE-1"));
+            Assert.Equal(0, Site.Sql("SELECT COUNT(*) FROM pal_SalesItem WHERE code = 'NOTYPE-1'"));
+        }
+        finally { Site.Sql("UPDATE pal_SalesItemType SET isActive = 1 WHERE itemType <> 'Discontinued'"); }
     }
 
     [Fact]

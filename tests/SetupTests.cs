@@ -35,6 +35,9 @@ public class SetupTests
     public async Task SaveStoresTheChangesInSetupAndCustomerAndTakesOnlyAnImageAsLogo()
     {
         await SignIn();
+        await site.Post("btnSave", ("txtTel", "021 555 0199"), ("txtVatRate", "abc"));
+        Assert.Equal(0, Site.Sql("SELECT COUNT(*) FROM pal_Setup WHERE tel = '021 555 0199'"));
+        await site.Get("/admin/setup.aspx");
         await site.Post("btnSave", ("radImageUpload", "notes.txt", "text"u8.ToArray()), ("txtTel", "021 555 0100"));
         Assert.Equal(1, Site.Sql("SELECT COUNT(*) FROM pal_Setup WHERE logoUploaded = '' AND tel = '021 555 0100'"));
         await site.Post("btnSave", ("radImageUpload", "logo.png", new byte[] { 137, 80, 78, 71 }), ("ddlBank", "Nedbank"));

@@ -44,7 +44,8 @@ public class Site
         foreach (var e in page.QuerySelectorAll("form input, form select, form textarea"))
         {
             string name = e.GetAttribute("name"), type = e.GetAttribute("type");
-            if (name == null || type == "file" || e.HasAttribute("disabled") || ((type == "radio" || type == "checkbox") && !e.HasAttribute("checked"))) continue;
+            if (name == null || type == "file" || e.HasAttribute("disabled") || ((type == "radio" || type == "checkbox") && !e.HasAttribute("checked"))
+                || (e.TagName == "SELECT" && e.QuerySelector("option") == null)) continue;
             if (type == "submit")
             {
                 if (name.EndsWith("$" + target)) form.Add(new(name, e.GetAttribute("value")));

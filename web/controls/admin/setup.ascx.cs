@@ -516,6 +516,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                 _setup = (oSetup)Session["Setup"];
 
                 SavePageFormValues(ref _setup);
+                if (Response.RedirectLocation != null) return;
 
                 if (xData.UpdateTyped("recId", _setup.recId.ToString(), _setup.GetType(), _setup, "pal_", false))
                 {
@@ -595,9 +596,11 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
 
                             //  Scripts
                             byte[] buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "scripts.zip".ToLower());
-                            instream = new FileStream(downloadPath + "scripts.zip", FileMode.Create, FileAccess.Write);
-                            instream.Write(buffer, 0, buffer.Length);
-                            instream.Close();
+                            using (instream = new FileStream(downloadPath + "scripts.zip", FileMode.Create, FileAccess.Write))
+                            {
+                                instream.Write(buffer, 0, buffer.Length);
+                                instream.Close();
+                            }
 
                             ICSharpCode.SharpZipLib.Zip.FastZip fz = new ICSharpCode.SharpZipLib.Zip.FastZip();
                             fz.ExtractZip(downloadPath + "scripts.zip", downloadPath, "");
@@ -610,7 +613,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                             {
                                 //loop through all files
                                 string qry = utils.ConvertHTMLFiletoString(fileInfo.FullName);
-                                if (!xData.RunCustomQuery(qry.Replace("GO", ""), false))
+                                if (!xData.RunCustomQuery(System.Text.RegularExpressions.Regex.Replace(qry, @"^\s*GO\s*$", "", System.Text.RegularExpressions.RegexOptions.Multiline), false))
                                 {
                                     upgradeSuccess = false;
                                     _email.Attachments.Add(fileInfo.FullName);
@@ -624,9 +627,11 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                             {
                                 //  Files
                                 buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "files.zip".ToLower());
-                                instream = new FileStream(downloadPath + "files.zip", FileMode.Create, FileAccess.Write);
-                                instream.Write(buffer, 0, buffer.Length);
-                                instream.Close();
+                                using (instream = new FileStream(downloadPath + "files.zip", FileMode.Create, FileAccess.Write))
+                                {
+                                    instream.Write(buffer, 0, buffer.Length);
+                                    instream.Close();
+                                }
                                 fz.ExtractZip(downloadPath + "files.zip", Server.MapPath("~"), "");
 
 

@@ -249,6 +249,7 @@ public partial class controls_sales_items : System.Web.UI.UserControl
 			{
 				_Item = (oSalesItem)Session["Item"];
 				this.SavePageFormValues(ref _Item);
+				if (Response.RedirectLocation != null) return;
 				if (xData.UpdateTyped("recId", _Item.recId.ToString(), typeof(oSalesItem), _Item, "pal_"))
 				{
 					Session["ItemId"] = _Item.recId;
@@ -265,6 +266,7 @@ public partial class controls_sales_items : System.Web.UI.UserControl
 				if (!xData.VerifyExists("recId", typeof(oSalesItem), "code", this.txtCode.Value, "", "pal_"))
 				{
 					this.SavePageFormValues(ref _Item);
+					if (Response.RedirectLocation != null) return;
 					// SaveTyped returns the new recId, and a value of 0 or less is treated as
 					// failure. Storing the item in session afterwards makes a second Save update
 					// this row instead of inserting again.
