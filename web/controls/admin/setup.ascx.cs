@@ -597,10 +597,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                             //  Scripts
                             byte[] buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "scripts.zip".ToLower());
                             using (instream = new FileStream(downloadPath + "scripts.zip", FileMode.Create, FileAccess.Write))
-                            {
                                 instream.Write(buffer, 0, buffer.Length);
-                                instream.Close();
-                            }
 
                             ICSharpCode.SharpZipLib.Zip.FastZip fz = new ICSharpCode.SharpZipLib.Zip.FastZip();
                             fz.ExtractZip(downloadPath + "scripts.zip", downloadPath, "");
@@ -628,10 +625,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                                 //  Files
                                 buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "files.zip".ToLower());
                                 using (instream = new FileStream(downloadPath + "files.zip", FileMode.Create, FileAccess.Write))
-                                {
                                     instream.Write(buffer, 0, buffer.Length);
-                                    instream.Close();
-                                }
                                 fz.ExtractZip(downloadPath + "files.zip", Server.MapPath("~"), "");
 
 
