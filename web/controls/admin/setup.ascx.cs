@@ -20,8 +20,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
     {
         try
         {
-            ArrayList _releases = new ArrayList();
-            _releases = xData.GetTypedByCriteriaSpecific("recId", typeof(oRelease), "isAvailable", "1", "versionNo DESC", "pal_");
+            ArrayList _releases = xData.GetTypedByCriteriaSpecific("recId", typeof(oRelease), "isAvailable", "1", "versionNo DESC", "pal_");
 
             ddVersions.DataSource = _releases;
             ddVersions.DataTextField = "versionNo";
@@ -108,8 +107,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                 lblCurrentGallery.Text = "Current: none";
             }
 
-            ArrayList _availableReleases = new ArrayList();
-            _availableReleases = xData.GetTypedByCriteriaSpecific("recId", typeof(oRelease), "isAvailable", "1", "versionNo DESC", "pal_");
+            ArrayList _availableReleases = xData.GetTypedByCriteriaSpecific("recId", typeof(oRelease), "isAvailable", "1", "versionNo DESC", "pal_");
 
             foreach (oRelease _release in _availableReleases)
             {
@@ -190,8 +188,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
     {
         ddlBusinessType.Items.Clear();
         ddlBusinessType.Items.Add("none selected");
-        oBusinessType dummy = new oBusinessType();
-        foreach (oBusinessType _businessType in xData.GetTypedByCriteriaSpecific("recId", dummy.GetType(), "isActive", "1", "sequence", "pal_", false))
+        foreach (oBusinessType _businessType in xData.GetTypedByCriteriaSpecific("recId", typeof(oBusinessType), "isActive", "1", "sequence", "pal_", false))
         {
             ListItem _item = new ListItem();
             _item.Text = _businessType.businessType;
@@ -205,8 +202,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
     {
         ddlBank.Items.Clear();
         ddlBank.Items.Add("none selected");
-        oBank dummy = new oBank();
-        foreach (oBank _bank in xData.GetTypedByCriteriaSpecific("recId", dummy.GetType(), "", "", "", "pal_", false))
+        foreach (oBank _bank in xData.GetTypedByCriteriaSpecific("recId", typeof(oBank), "", "", "", "pal_", false))
         {
             ListItem _item = new ListItem();
             _item.Text = _bank.BankName;
@@ -522,9 +518,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                 {
                     Session["Setup"] = _setup;
                     //  Update the cusotmer details as well
-                    ArrayList _customerList = new ArrayList();
-                    oCustomer _tempCustomer = new oCustomer();
-                    _customerList = xData.GetTypedByCriteriaSpecific("recId", _tempCustomer.GetType(), "code,licenceKey,isActive", _setup.code + "," + _setup.licenceKey + ",1", "code", "pal_");
+                    ArrayList _customerList = xData.GetTypedByCriteriaSpecific("recId", typeof(oCustomer), "code,licenceKey,isActive", _setup.code + "," + _setup.licenceKey + ",1", "code", "pal_");
                     foreach (oCustomer _customer in _customerList)
                     {
                         _customer.name = _setup.name;
@@ -589,13 +583,13 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                     {
                         if (_customer.isActive)
                         {
-                            Stream instream = new MemoryStream();
+                            Stream instream;
                             string selectedReleaseVersion = ddVersions.SelectedValue;
                             utils.validateFolder(Server.MapPath("~/release/" + selectedReleaseVersion + "/"));
                             string downloadPath = Server.MapPath("~/release/" + selectedReleaseVersion + "/");
 
                             //  Scripts
-                            byte[] buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "scripts.zip".ToLower());
+                            byte[] buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "scripts.zip");
                             using (instream = new FileStream(downloadPath + "scripts.zip", FileMode.Create, FileAccess.Write))
                                 instream.Write(buffer, 0, buffer.Length);
 
@@ -623,7 +617,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                             if (upgradeSuccess)
                             {
                                 //  Files
-                                buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "files.zip".ToLower());
+                                buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "files.zip");
                                 using (instream = new FileStream(downloadPath + "files.zip", FileMode.Create, FileAccess.Write))
                                     instream.Write(buffer, 0, buffer.Length);
                                 fz.ExtractZip(downloadPath + "files.zip", Server.MapPath("~"), "");
