@@ -50,10 +50,6 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
             txtLicensedDate.Value = _Setup.licenceDate.ToString("yyyy-MM-dd");
             txtVersion.Value = _Setup.versionNo;
             txtversionDate.Value = _Setup.versionDate.ToString("yyyy-MM-dd");
-            txtName.Value = _Setup.name;
-            txtSurname.Value = _Setup.surname;
-            txtEmail.Value = _Setup.email;
-            txtTel.Value = _Setup.tel;
             txtMobileNumber.Value = _Setup.contactMobile;
 
             ddlBusinessType.SelectedIndex = 0;
@@ -234,13 +230,11 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
 
                         utils.ConvertStringtoHTMLFile(doc.InnerText, Server.MapPath("~/upload/data/countries.xml"));
                         DataSet ds = utils.ConvertXMLToDataSet(Server.MapPath("~/upload/data/"), "countries.xml");
-                        var retryCount = -1;
                         ddlCountries.Items.Clear();
                         foreach (DataRow dr in ds.Tables[0].Rows)
                         {
                             if (dr[0].ToString().Equals("South Africa"))
                             {
-                                retryCount++;
                                 ListItem _item = new ListItem();
                                 _item.Text = dr[0].ToString();
                                 _item.Value = dr[0].ToString();
