@@ -217,11 +217,11 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                 string url = System.Configuration.ConfigurationManager.AppSettings["CountryNameWebService"];
 
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-                using (WebResponse xx = request.GetResponse())
+                using (WebResponse response = request.GetResponse())
                 {
-                    using (StreamReader sd = new StreamReader(xx.GetResponseStream()))
+                    using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                     {
-                        string xml = sd.ReadToEnd();
+                        string xml = reader.ReadToEnd();
                         XmlDocument doc = new XmlDocument();
                         doc.XmlResolver = null;
                         doc.LoadXml(xml);
@@ -337,11 +337,11 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
         try
         {
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-            using (WebResponse xx = request.GetResponse())
+            using (WebResponse response = request.GetResponse())
             {
-                using (StreamReader sd = new StreamReader(xx.GetResponseStream()))
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
-                    string xml = sd.ReadToEnd();
+                    string xml = reader.ReadToEnd();
                     XmlDocument doc = new XmlDocument();
                     doc.XmlResolver = null;
                     doc.LoadXml(xml);
