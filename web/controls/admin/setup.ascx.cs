@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Net;
+using System.Text.RegularExpressions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml;
@@ -511,7 +512,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                 if (xData.UpdateTyped("recId", _setup.recId.ToString(), _setup.GetType(), _setup, "pal_", false))
                 {
                     Session["Setup"] = _setup;
-                    //  Update the cusotmer details as well
+                    //  Update the customer details as well
                     ArrayList _customerList = xData.GetTypedByCriteriaSpecific("recId", typeof(oCustomer), "code,licenceKey,isActive", _setup.code + "," + _setup.licenceKey + ",1", "code", "pal_");
                     foreach (oCustomer _customer in _customerList)
                     {
@@ -598,7 +599,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                             {
                                 //loop through all files
                                 string qry = utils.ConvertHTMLFiletoString(fileInfo.FullName);
-                                if (!xData.RunCustomQuery(System.Text.RegularExpressions.Regex.Replace(qry, @"^\s*GO\s*$", "", System.Text.RegularExpressions.RegexOptions.Multiline), false))
+                                if (!xData.RunCustomQuery(Regex.Replace(qry, @"^\s*GO\s*$", "", RegexOptions.Multiline), false))
                                 {
                                     upgradeSuccess = false;
                                     _email.Attachments.Add(fileInfo.FullName);
