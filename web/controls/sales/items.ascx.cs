@@ -158,7 +158,7 @@ public partial class controls_sales_items : System.Web.UI.UserControl
 	{
 		oSalesItem _Item = new oSalesItem();
 		
-		ArrayList _selectCollection = new ArrayList();
+		ArrayList _selectCollection;
 		try
 		{
 			if (sender.GetType() == typeof(LinkButton))
