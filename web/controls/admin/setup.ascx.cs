@@ -578,14 +578,13 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                     {
                         if (_customer.isActive)
                         {
-                            Stream instream;
                             string selectedReleaseVersion = ddVersions.SelectedValue;
                             utils.validateFolder(Server.MapPath("~/release/" + selectedReleaseVersion + "/"));
                             string downloadPath = Server.MapPath("~/release/" + selectedReleaseVersion + "/");
 
                             //  Scripts
                             byte[] buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "scripts.zip");
-                            using (instream = new FileStream(downloadPath + "scripts.zip", FileMode.Create, FileAccess.Write))
+                            using (Stream instream = new FileStream(downloadPath + "scripts.zip", FileMode.Create, FileAccess.Write))
                                 instream.Write(buffer, 0, buffer.Length);
 
                             ICSharpCode.SharpZipLib.Zip.FastZip fz = new ICSharpCode.SharpZipLib.Zip.FastZip();
@@ -613,7 +612,7 @@ public partial class controls_admin_setup : System.Web.UI.UserControl
                             {
                                 //  Files
                                 buffer = xData.GetVersion(_setup.code, _setup.licenceKey, selectedReleaseVersion, "files.zip");
-                                using (instream = new FileStream(downloadPath + "files.zip", FileMode.Create, FileAccess.Write))
+                                using (Stream instream = new FileStream(downloadPath + "files.zip", FileMode.Create, FileAccess.Write))
                                     instream.Write(buffer, 0, buffer.Length);
                                 fz.ExtractZip(downloadPath + "files.zip", Server.MapPath("~"), "");
 
